@@ -77,13 +77,14 @@ namespace CloudDictionaries
                 }
                 subfolder = subfolder.Replace("\\", "/");
                 TransferUtilityUploadRequest request = new TransferUtilityUploadRequest()
-                    .WithBucketName(bucket)
-                    .WithFilePath(file.Path)
-                    .WithKey(subfolder + file.Name + Path.GetExtension(file.Path))
-                    .WithTimeout(1000*60*5)
-                    .WithSubscriber(handler)
-                    .WithMetadata("realdate", file.Modified.ToString())
-                    .WithCannedACL(S3CannedACL.Private);
+                {
+                    BucketName = bucket,
+                    FilePath = file.Path,
+                    Key = subfolder + file.Name + Path.GetExtension(file.Path),
+                    CannedACL = S3CannedACL.Private
+                };
+                request.UploadProgressEvent += handler;
+                request.Metadata.Add("realdate", file.Modified.ToString());
                 _transferUtility.Upload(request);
             }
             catch (Exception e)
@@ -99,7 +100,7 @@ namespace CloudDictionaries
         public OBRIZODictionary[] GetFilesList(string accessKeyID, string secretAccessKeyID, string bucket, string subfolder)
         {
             OBRIZODictionary[] list = new OBRIZODictionary[0];
-            AmazonS3 client = null == _config ? Amazon.AWSClientFactory.CreateAmazonS3Client(accessKeyID, secretAccessKeyID) : Amazon.AWSClientFactory.CreateAmazonS3Client(accessKeyID, secretAccessKeyID, _config);
+            IAmazonS3 client = null == _config ? new AmazonS3Client(accessKeyID, secretAccessKeyID) : new AmazonS3Client(accessKeyID, secretAccessKeyID, _config);
             ListObjectsRequest listRequest = new ListObjectsRequest();
             listRequest = new ListObjectsRequest();
             listRequest.BucketName = bucket;
@@ -109,10 +110,10 @@ namespace CloudDictionaries
             do
             {
                 ListObjectsResponse listResponse = client.ListObjects(listRequest);
-                // The array is sized to the current page and then trimmed to the entries kept, so
-                // on a truncated listing each new page replaces the previous page's entries.
-                Array.Resize<OBRIZODictionary>(ref list, listResponse.S3Objects.Count);
-                int j = 0;
+                // The array grows by the current page after the entries already kept and is then
+                // trimmed to the entries kept, so a truncated listing gathers every page.
+                int j = list.Length;
+                Array.Resize<OBRIZODictionary>(ref list, j + listResponse.S3Objects.Count);
                 foreach (S3Object s3object in listResponse.S3Objects)
                 {
                     string name = s3object.Key;
@@ -127,7 +128,7 @@ namespace CloudDictionaries
                         // The name drops everything from the last dot; a key with no dot makes
                         // LastIndexOf return -1 and Substring throw.
                         list[j].Name = name.Substring(0,name.LastIndexOf('.'));
-                        list[j].Modified = DateTime.Parse(s3object.LastModified);
+                        list[j].Modified = s3object.LastModified;
                         // This costs one extra metadata request per object; if that fails, the S3
                         // LastModified value is kept.
                         GetRealDate(client, bucket, s3object.Key, ref list[j].Modified);
@@ -150,13 +151,15 @@ namespace CloudDictionaries
             return list;
         }
 
-        private void GetRealDate(AmazonS3 client, string bucket, string key, ref DateTime modified)
+        private void GetRealDate(IAmazonS3 client, string bucket, string key, ref DateTime modified)
         {
             try
             {
                 GetObjectMetadataRequest request = new GetObjectMetadataRequest()
-                    .WithBucketName(bucket)
-                    .WithKey(key);
+                {
+                    BucketName = bucket,
+                    Key = key
+                };
                 GetObjectMetadataResponse response = client.GetObjectMetadata(request);
                 // The value was written with DateTime.ToString() in the uploader's culture, so
                 // parsing depends on matching culture settings.
@@ -201,12 +204,13 @@ namespace CloudDictionaries
                 }
                 subfolder = subfolder.Replace("\\", "/");
                 TransferUtilityDownloadRequest request = new Amazon.S3.Transfer.TransferUtilityDownloadRequest()
-                    .WithBucketName(bucket)
-                    .WithFilePath(file.Path)
-                    .WithKey(subfolder + Path.GetFileName(file.Path))
-                    .WithSubscriber(handler)
-                    .WithTimeout(1000*60*5);
-                    
+                {
+                    BucketName = bucket,
+                    FilePath = file.Path,
+                    Key = subfolder + Path.GetFileName(file.Path)
+                };
+                request.WriteObjectProgressEvent += handler;
+
                 _transferUtility.Download(request);
                 FileInfo fi = new FileInfo(file.Path);
                 // The file's modification date is restored after download so local and cloud dates
@@ -229,17 +233,19 @@ namespace CloudDictionaries
             }
 
             DeleteObjectRequest deleteObjectRequest = new DeleteObjectRequest()
-                .WithBucketName(bucket)
-                .WithKey(userID + file);
+            {
+                BucketName = bucket,
+                Key = userID + file
+            };
 
-            AmazonS3 client;
+            IAmazonS3 client;
             if (_config == null)
             {
-                client = Amazon.AWSClientFactory.CreateAmazonS3Client(accessKeyID, secretAccessKeyID);
+                client = new AmazonS3Client(accessKeyID, secretAccessKeyID);
             }
             else
             {
-                client = Amazon.AWSClientFactory.CreateAmazonS3Client(accessKeyID, secretAccessKeyID, _config);
+                client = new AmazonS3Client(accessKeyID, secretAccessKeyID, _config);
             }
             client.DeleteObject(deleteObjectRequest);
         }
