@@ -76,6 +76,19 @@ namespace CloudDictionaries.Tests
         }
 
         /// <summary>
+        /// Puts dictionaries into the cloud folder of an ID, as the program uploads them.
+        /// </summary>
+        public static void Upload(string cloudID, params OBRIZODictionary[] files)
+        {
+            new Amazoner().UploadFiles(MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, "", "", cloudID, files, null);
+        }
+
+        public static OBRIZODictionary[] CloudList(string cloudID)
+        {
+            return new Amazoner().GetFilesList("", "", MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, cloudID + "/");
+        }
+
+        /// <summary>
         /// Runs a test's forms on the one thread that serves as the program's UI thread: Mono's
         /// WindowsFormsSynchronizationContext posts to the thread that first made one.
         /// </summary>

@@ -105,7 +105,7 @@ namespace CloudDictionaries.Tests
             string dir = Host.Begin(out string id);
             OBRIZODictionary file = Host.Dictionary(Path.Combine(dir, "d.dic"), "x", Date);
             OBRIZODictionary[] many = Enumerable.Range(0, 1001).Select(n => { file.Name = "d" + n; return file; }).ToArray();
-            new Amazoner().UploadFiles(MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, "", "", id, many, null);
+            Host.Upload(id, many);
             Host.OnUiThread(() =>
             {
                 ListView cloud = Host.Find<ListView>(Host.Open(), "listCloud");
@@ -144,7 +144,7 @@ namespace CloudDictionaries.Tests
             File.SetLastWriteTime(Path.Combine(dir, "legal.voc"), Date);
             OBRIZODictionary legal = new OBRIZODictionary { Name = "legal", Path = Path.Combine(dir, "legal.voc"), Modified = Date, Size = 1024 };
             OBRIZODictionary medical = Host.Dictionary(Path.Combine(dir, "medical.dic"), "xxxxx1031\nHaus\n", Date);
-            new Amazoner().UploadFiles(MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, "", "", id, new[] { medical, legal }, null);
+            Host.Upload(id, medical, legal);
             string startup = Path.Combine(dir, "startup");
             Directory.CreateDirectory(startup);
             ObrizoStandIn.Install(startup);
@@ -174,7 +174,7 @@ namespace CloudDictionaries.Tests
         {
             string dir = Host.Begin(out string id);
             OBRIZODictionary newer = Host.Dictionary(Path.Combine(dir, "medical.dic"), "newer", Date);
-            new Amazoner().UploadFiles(MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, "", "", id, new[] { newer }, null);
+            Host.Upload(id, newer);
             string local = Host.Dictionary(Path.Combine(dir, "local.dic"), "older", Date.AddDays(-1)).Path;
             ObrizoStandIn.Register("medical", local);
             Host.OnUiThread(() =>
@@ -195,7 +195,7 @@ namespace CloudDictionaries.Tests
             string dir = Host.Begin(out string id);
             OBRIZODictionary medical = Host.Dictionary(Path.Combine(dir, "medical.dic"), "m", Date);
             OBRIZODictionary legal = Host.Dictionary(Path.Combine(dir, "legal.voc"), "l", Date);
-            new Amazoner().UploadFiles(MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, "", "", id, new[] { medical, legal }, null);
+            Host.Upload(id, medical, legal);
             Host.OnUiThread(() =>
             {
                 MainForm form = Host.Open();
@@ -210,7 +210,7 @@ namespace CloudDictionaries.Tests
                 Host.WaitForListing(form);
                 Assert.Equal("medical", cloud.Items.Cast<ListViewItem>().Single().Text);
             });
-            Assert.Equal("medical", new Amazoner().GetFilesList("", "", MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, id + "/").Single().Name);
+            Assert.Equal("medical", Host.CloudList(id).Single().Name);
         }
 
         [Fact]
@@ -252,8 +252,8 @@ namespace CloudDictionaries.Tests
             try
             {
                 OBRIZODictionary medical = Host.Dictionary(Path.Combine(dir, "medical.dic"), "m", Date);
-                new Amazoner().UploadFiles(MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, "", "", id, new[] { medical }, null);
-                Assert.Equal("medical", new Amazoner().GetFilesList("", "", MainForm.OBRIZO_USER_DICTIONARIES_BUCKET, id + "/").Single().Name);
+                Host.Upload(id, medical);
+                Assert.Equal("medical", Host.CloudList(id).Single().Name);
             }
             finally
             {
