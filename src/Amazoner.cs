@@ -69,13 +69,13 @@ namespace CloudDictionaries
             bool good = true;
             try
             {
-                // The prefix is forced to end in "/" and backslashes become "/", so "user\\abc"
-                // gives keys under "user/abc/".
+                // Backslashes become "/" and the prefix is then forced to end in "/", so
+                // "user\\abc" and "user\\abc\\" both give keys under "user/abc/".
+                subfolder = subfolder.Replace("\\", "/");
                 if (!subfolder.EndsWith("/"))
                 {
                     subfolder += "/";
                 }
-                subfolder = subfolder.Replace("\\", "/");
                 TransferUtilityUploadRequest request = new TransferUtilityUploadRequest()
                 {
                     BucketName = bucket,
@@ -125,9 +125,9 @@ namespace CloudDictionaries
                     // is skipped.
                     if (!String.IsNullOrEmpty(name))
                     {
-                        // The name drops everything from the last dot; a key with no dot makes
-                        // LastIndexOf return -1 and Substring throw.
-                        list[j].Name = name.Substring(0,name.LastIndexOf('.'));
+                        // The name drops everything from the last dot; a key with no dot keeps
+                        // its whole name.
+                        list[j].Name = name.LastIndexOf('.') < 0 ? name : name.Substring(0,name.LastIndexOf('.'));
                         list[j].Modified = s3object.LastModified;
                         // This costs one extra metadata request per object; if that fails, the S3
                         // LastModified value is kept.
@@ -198,11 +198,11 @@ namespace CloudDictionaries
             bool good = true;
             try
             {
+                subfolder = subfolder.Replace("\\", "/");
                 if (!subfolder.EndsWith("/"))
                 {
                     subfolder += "/";
                 }
-                subfolder = subfolder.Replace("\\", "/");
                 TransferUtilityDownloadRequest request = new Amazon.S3.Transfer.TransferUtilityDownloadRequest()
                 {
                     BucketName = bucket,

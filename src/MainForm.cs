@@ -51,8 +51,8 @@ namespace CloudDictionaries
                 }
                 // The language number is the first four characters of the line after the section
                 // header.
-                strLine = strLine.Substring(0, 4);
                 textReader.Close();
+                strLine = strLine.Substring(0, 4);
                 language = Convert.ToInt16(strLine);
 
             }
@@ -162,7 +162,7 @@ namespace CloudDictionaries
         {
             try
             {
-                string pdw = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "").ToString();
+                string pdw = (Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "") ?? "").ToString();
                 NewUID uid = new NewUID(pdw);
                 uid.ShowDialog();
                 // A new ID is stored only when it is 36 characters long.
@@ -184,7 +184,7 @@ namespace CloudDictionaries
         {
             try
             {
-                string pdw = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "").ToString();
+                string pdw = (Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "") ?? "").ToString();
                 if (!UserIDManager.VerifyID(pdw))
                 {
                     // An ID that fails VerifyID makes the user enter one before the first listing.
@@ -232,12 +232,12 @@ namespace CloudDictionaries
                 totalSize = selectedSize;
                 if (confirmed)
                 {
-                    bgUploader.RunWorkerAsync(selDics);
-
                     progressForm = new ProgressForm();
                     progressForm.Show(this);
                     progressForm.Text = Strings.UploadingDics;
                     progressForm.SetStyleContinuous();
+
+                    bgUploader.RunWorkerAsync(selDics);
                 }
             }
         }
@@ -296,12 +296,12 @@ namespace CloudDictionaries
                     // CopyDictionariesToItsPlace installs only these. DeleteDownloadedDictionaries
                     // sets it back to null.
                     AmazonDictionaries = filesToBeDownloaded;
-                    bgDownloader.RunWorkerAsync(filesToBeDownloaded);
-
                     progressForm = new ProgressForm();
                     progressForm.Show(this);
                     progressForm.Text = Strings.DownloadingDics;
                     progressForm.SetStyleContinuous();
+
+                    bgDownloader.RunWorkerAsync(filesToBeDownloaded);
                 }
 
             }
@@ -502,9 +502,9 @@ namespace CloudDictionaries
             {
                 foreach (System.Windows.Forms.ListViewItem item in this.listCloud.SelectedItems)
                 {
-                    // The cloud key is the item text plus the Tag as extension, inside the user's
-                    // ID folder.
-                    am.DeleteFile("", "", OBRIZO_USER_DICTIONARIES_BUCKET, usrID, item.Text + "." + item.Tag.ToString());
+                    // The cloud key is the tooltip text, the name with its extension if it has one,
+                    // inside the user's ID folder.
+                    am.DeleteFile("", "", OBRIZO_USER_DICTIONARIES_BUCKET, usrID, item.ToolTipText);
                 }
             }
             ReloadDictionaries();

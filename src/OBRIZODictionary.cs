@@ -19,7 +19,7 @@ namespace CloudDictionaries
             item.SubItems.Add(Size.ToString());
             item.SubItems.Add(Modified.ToString());
             item.ToolTipText = Path;
-            // The extension without its dot, from which the cloud key is built again.
+            // The extension without its dot, which chooses the icon.
             item.Tag = System.IO.Path.GetExtension(Path).TrimStart('.');
             item.ImageKey = item.Tag.ToString().ToLower() == "voc" ? "VOC.png" : "DIC.png";
             return item;

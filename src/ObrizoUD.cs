@@ -39,7 +39,7 @@ namespace CloudDictionaries
 				foreach (string dKey in dKeys)
 				{
 					rdKey = udKey.OpenSubKey(dKey);
-					string UdPath = rdKey.GetValue("Dictionary").ToString();
+					string UdPath = rdKey.GetValue("Dictionary", "").ToString();
 					// Entries whose file no longer exists are left out of the list.
 					if (File.Exists(UdPath))
 					{
@@ -51,7 +51,9 @@ namespace CloudDictionaries
 						UDlist[UDlist.Length - 1].Modified	= finfo.LastWriteTime;
 						UDlist[UDlist.Length - 1].Size		= finfo.Length;
 					}
+					rdKey.Close();
 				}
+				udKey.Close();
 			}
 			catch (Exception)
 			{}
@@ -75,7 +77,7 @@ namespace CloudDictionaries
 			string path = Application.StartupPath;
 			try
 			{
-				path = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\Options", "Obrizo startup dir", "").ToString();
+				path = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\Options", "Obrizo startup dir", path).ToString();
 			}
 			catch (Exception)
 			{}
@@ -139,14 +141,15 @@ namespace CloudDictionaries
 		/// <param name="localDic">Lokální slovník k připojení k programu OBRIZO.</param>
 		public void ConnectDictionary (OBRIZODictionary localDic)
 		{
-			RegistryKey udkey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\User Dictionaries", true);
+			RegistryKey udkey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\User Dictionaries");
 			RegistryKey orfodic = udkey.CreateSubKey(localDic.Name);
 			orfodic.SetValue("Active", 1);
 			orfodic.SetValue("Engine", GetObrizoDirectory() + "insp32ml.dll");
 			orfodic.SetValue("Dictionary", localDic.Path);
 			int languageID = (localDic.Path.EndsWith("voc")) ? GetVocDictionaryLanguage (localDic.Path) : GetDicDictionaryLanguage (localDic.Path);
 			// Check if language exists
-			if (Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\Options\" + languageID.ToString(), false) != null) orfodic.SetValue("LID", languageID);
+			RegistryKey langKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\Options\" + languageID.ToString(), false);
+			if (langKey != null) { orfodic.SetValue("LID", languageID); langKey.Close(); }
 			orfodic.Close();
 			udkey.Close();
 		}

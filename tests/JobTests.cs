@@ -195,7 +195,8 @@ namespace CloudDictionaries.Tests
             string dir = Host.Begin(out string id);
             OBRIZODictionary medical = Host.Dictionary(Path.Combine(dir, "medical.dic"), "m", Date);
             OBRIZODictionary legal = Host.Dictionary(Path.Combine(dir, "legal.voc"), "l", Date);
-            Host.Upload(id, medical, legal);
+            OBRIZODictionary plain = Host.Dictionary(Path.Combine(dir, "plain"), "p", Date);
+            Host.Upload(id, medical, legal, plain);
             Host.OnUiThread(() =>
             {
                 MainForm form = Host.Open();
@@ -203,7 +204,8 @@ namespace CloudDictionaries.Tests
                 form.ContextMenuStrip.Show(cloud, 5, 5);
                 Assert.False(form.ContextMenuStrip.Visible);
 
-                cloud.Items.Cast<ListViewItem>().Single(i => i.Text == "legal").Selected = true;
+                foreach (ListViewItem item in cloud.Items.Cast<ListViewItem>().Where(i => i.Text != "medical"))
+                    item.Selected = true;
                 form.ContextMenuStrip.Show(cloud, 5, 5);
                 Assert.True(form.ContextMenuStrip.Visible);
                 form.ContextMenuStrip.Items["deleteDictionaryToolStripMenuItem"].PerformClick();
