@@ -34,18 +34,17 @@ namespace CloudDictionaries
             // otherwise the SDK's default connection settings are used.
             AmazonS3Client s3Client = null == _config ? new AmazonS3Client(accessKey, secretKey) : new AmazonS3Client(accessKey, secretKey, _config);
             _transferUtility = new TransferUtility(s3Client);
-            foreach (OBRIZODictionary fileName in allFiles)
+            foreach (OBRIZODictionary dictionary in allFiles)
             {
-                if (UploadSingleFile(fileName, bucket, subfolder, handler))
+                if (UploadSingleFile(dictionary, bucket, subfolder, handler))
                 {
-                    FileInfo fileInfo = new FileInfo(fileName.Path);
-                    Trace.WriteLine(fileName.Name);
+                    Trace.WriteLine(dictionary.Name);
                 }
                 else
                 {
                     // The first failed file stops the batch, so files after it are never uploaded;
                     // the exception message carries only the dictionary name.
-                    throw new Exception(fileName.Name);
+                    throw new Exception(dictionary.Name);
                 }
             }
             // The transfer utility lives only for one batch, and UploadSingleFile depends on it
@@ -102,7 +101,6 @@ namespace CloudDictionaries
             OBRIZODictionary[] list = new OBRIZODictionary[0];
             IAmazonS3 client = null == _config ? new AmazonS3Client(accessKeyID, secretAccessKeyID) : new AmazonS3Client(accessKeyID, secretAccessKeyID, _config);
             ListObjectsRequest listRequest = new ListObjectsRequest();
-            listRequest = new ListObjectsRequest();
             listRequest.BucketName = bucket;
             // The prefix is used exactly as given, without the "/" normalisation applied to
             // uploads and downloads.
@@ -183,11 +181,11 @@ namespace CloudDictionaries
         {
             AmazonS3Client s3Client = null == _config ? new AmazonS3Client(accessKeyID, secretAccessKeyID) : new AmazonS3Client(accessKeyID, secretAccessKeyID, _config);
             _transferUtility = new TransferUtility(s3Client);
-            foreach (OBRIZODictionary fileName in files)
+            foreach (OBRIZODictionary dictionary in files)
             {
-                if (!DownloadSingleFile(fileName, bucket, subfolder, handler))
+                if (!DownloadSingleFile(dictionary, bucket, subfolder, handler))
                 {
-                    throw new Exception(fileName.Name);
+                    throw new Exception(dictionary.Name);
                 }
             }
             _transferUtility = null;
@@ -203,7 +201,7 @@ namespace CloudDictionaries
                 {
                     subfolder += "/";
                 }
-                TransferUtilityDownloadRequest request = new Amazon.S3.Transfer.TransferUtilityDownloadRequest()
+                TransferUtilityDownloadRequest request = new TransferUtilityDownloadRequest()
                 {
                     BucketName = bucket,
                     FilePath = file.Path,
