@@ -164,7 +164,7 @@ namespace CloudDictionaries
             // 
             // bgAmazoner
             // 
-            this.bgAmazoner.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
+            this.bgAmazoner.DoWork += new System.ComponentModel.DoWorkEventHandler(this.bgAmazoner_DoWork);
             this.bgAmazoner.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.bgAmazoner_RunWorkerCompleted);
             // 
             // bgUploader

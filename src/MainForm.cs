@@ -80,7 +80,7 @@ namespace CloudDictionaries
                 bgAmazoner.RunWorkerAsync();
         }
 
-        private void backgroundWorker1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        private void bgAmazoner_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             AmazonDictionaries = ObtainAmazonDictionaries();
         }
@@ -90,13 +90,13 @@ namespace CloudDictionaries
             OBRIZODictionary[] tabDicts = new OBRIZODictionary[0];
             try
             {
-                string pdw = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "").ToString();
+                string cloudID = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "").ToString();
 
-                if (pdw.Length == 36 && UserIDManager.VerifyID(pdw))
+                if (cloudID.Length == 36 && UserIDManager.VerifyID(cloudID))
                 {
                     Amazoner am = new Amazoner();
                     // Cloud keys for a user sit under the ID followed by "/".
-                    tabDicts = am.GetFilesList("", "", OBRIZO_USER_DICTIONARIES_BUCKET, pdw + "/");
+                    tabDicts = am.GetFilesList("", "", OBRIZO_USER_DICTIONARIES_BUCKET, cloudID + "/");
                 }
             }
             catch (Exception ex)
@@ -162,8 +162,8 @@ namespace CloudDictionaries
         {
             try
             {
-                string pdw = (Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "") ?? "").ToString();
-                NewUID uid = new NewUID(pdw);
+                string cloudID = (Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "") ?? "").ToString();
+                NewUID uid = new NewUID(cloudID);
                 uid.ShowDialog();
                 // A new ID is stored only when it is 36 characters long.
                 if (uid.newID.Length == 36)
@@ -173,7 +173,7 @@ namespace CloudDictionaries
                 else
                 {
                     // With no stored ID and no valid new one, the process ends right away.
-                    if (pdw == "")
+                    if (cloudID == "")
                         System.Diagnostics.Process.GetCurrentProcess().Kill();
                 }
             }
@@ -184,8 +184,8 @@ namespace CloudDictionaries
         {
             try
             {
-                string pdw = (Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "") ?? "").ToString();
-                if (!UserIDManager.VerifyID(pdw))
+                string cloudID = (Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "") ?? "").ToString();
+                if (!UserIDManager.VerifyID(cloudID))
                 {
                     // An ID that fails VerifyID makes the user enter one before the first listing.
                     linkChangeID_LinkClicked(null, null);
@@ -500,7 +500,7 @@ namespace CloudDictionaries
             string usrID = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Renrilix\User\Obrizo", "CloudID", "").ToString();
             if (listCloud.SelectedItems.Count > 0)
             {
-                foreach (System.Windows.Forms.ListViewItem item in this.listCloud.SelectedItems)
+                foreach (ListViewItem item in this.listCloud.SelectedItems)
                 {
                     // The cloud key is the tooltip text, the name with its extension if it has one,
                     // inside the user's ID folder.
