@@ -10,14 +10,14 @@ namespace CloudDictionaries
 	/// </summary>
 	internal class ObrizoUD
 	{
-		private string OBRIZO_VER = "";
+		private string obrizoVersion = "";
 		public ObrizoUD()
 		{
 			GetObrizoVersion();
 
 			// An empty version means either the registry read failed or the major version is below
 			// 12.
-			if (OBRIZO_VER=="")
+			if (obrizoVersion=="")
 			{
 				throw new NotSupportedException("OBRIZO not installed!");
 			}
@@ -33,7 +33,7 @@ namespace CloudDictionaries
 			try
 			{
 				// Get user dictionaries installed for OBRIZO
-				RegistryKey udKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\User Dictionaries");
+				RegistryKey udKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + obrizoVersion + @"\User Dictionaries");
 				string[] dKeys = udKey.GetSubKeyNames();
 				RegistryKey rdKey;
 				foreach (string dKey in dKeys)
@@ -66,7 +66,7 @@ namespace CloudDictionaries
 			{
 				uint major = Convert.ToUInt32 (Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\Obrizo", "VersionMajor", 0));
 				uint minor = Convert.ToUInt32 (Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\Obrizo", "VersionMinor", 0));
-				if (major>=12) OBRIZO_VER = major.ToString() + "." + minor.ToString();
+				if (major>=12) obrizoVersion = major.ToString() + "." + minor.ToString();
 			}
 			catch (Exception)
 			{}
@@ -77,7 +77,7 @@ namespace CloudDictionaries
 			string path = Application.StartupPath;
 			try
 			{
-				path = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\Options", "Obrizo startup dir", path).ToString();
+				path = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Informatic\Obrizo\" + obrizoVersion + @"\Options", "Obrizo startup dir", path).ToString();
 			}
 			catch (Exception)
 			{}
@@ -141,14 +141,14 @@ namespace CloudDictionaries
 		/// <param name="localDic">Lokální slovník k připojení k programu OBRIZO.</param>
 		public void ConnectDictionary (OBRIZODictionary localDic)
 		{
-			RegistryKey udkey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\User Dictionaries");
+			RegistryKey udkey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Informatic\Obrizo\" + obrizoVersion + @"\User Dictionaries");
 			RegistryKey orfodic = udkey.CreateSubKey(localDic.Name);
 			orfodic.SetValue("Active", 1);
 			orfodic.SetValue("Engine", GetObrizoDirectory() + "insp32ml.dll");
 			orfodic.SetValue("Dictionary", localDic.Path);
 			int languageID = (localDic.Path.EndsWith("voc")) ? GetVocDictionaryLanguage (localDic.Path) : GetDicDictionaryLanguage (localDic.Path);
 			// Check if language exists
-			RegistryKey langKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + OBRIZO_VER + @"\Options\" + languageID.ToString(), false);
+			RegistryKey langKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Informatic\Obrizo\" + obrizoVersion + @"\Options\" + languageID.ToString(), false);
 			if (langKey != null) { orfodic.SetValue("LID", languageID); langKey.Close(); }
 			orfodic.Close();
 			udkey.Close();
