@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CloudDictionaries.Tests
 {
-    public class JobTests : IClassFixture<Host>
+    public class CloudDictionariesTests : IClassFixture<Host>
     {
         const string UserDictionaries = @"SOFTWARE\Informatic\Obrizo\12.0\User Dictionaries\";
         static readonly DateTime Date = new DateTime(2020, 1, 2, 3, 4, 5);
